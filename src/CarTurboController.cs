@@ -1,0 +1,93 @@
+using UnityEngine;
+[ExecuteInEditMode]
+public class CarTurboController : MonoBehaviour {
+  public bool isTurboUsed;//использование  турбо двигателя
+  [SerializeField]
+  private float turbo;
+
+  public float Turbo {
+    get {
+      return turbo;
+    }
+    set {
+      Set(value);
+    }
+  }
+
+  public UISlider turboSlider;
+
+  [SerializeField]
+  private float collisionForce;
+
+  public float maxTurbo = 100;
+  public float TurboRestore = 0.1f;
+
+  [SerializeField]
+  private float minCollisionForce = 4;
+
+
+  void Start() {
+    Set(turbo);
+  }
+
+  void FixedUpdate() {
+    if (!Application.isPlaying) {
+      Set(turbo);
+    }
+    if (!isTurboUsed) {
+      Turbo += TurboRestore;
+    }
+  }
+
+
+  void Set(float input) {
+    float ret = Mathf.Clamp(input, 0, maxTurbo);
+    turbo = ret;
+    UpdateSlider();
+  }
+
+  public void UseTurbo(float percent) {
+
+    if (turbo > 0) {
+      Turbo -= percent;
+      isTurboUsed = true;
+
+    }
+    else if (turbo <= 0) {
+      Debug.Log("No turbo");
+      Turbo = 0;
+      isTurboUsed = false;
+    }
+  }
+
+  void UpdateSlider() {
+    if (turboSlider) {
+      turboSlider.sliderValue = turbo / maxTurbo;
+    }
+    else {
+      Debug.LogError("TurboSlider is NULL");
+    }
+  }
+
+  void IncreaseTurbo(float percent) {
+    Turbo += maxTurbo * 0.01f * percent;
+  }
+
+  void OnCollisionEnter(Collision collision) {
+    if (collision.contacts.Length > 0) {
+      ContactPoint contact = collision.contacts[0];
+      if (!CollisionCheck.isCollides(typeof(WheelCollider), contact)) {
+        return;
+      }
+      else {
+        if (!isTurboUsed) {
+
+          collisionForce = collision.relativeVelocity.magnitude * .5f;
+          if (collisionForce > minCollisionForce) {
+            IncreaseTurbo(collisionForce);
+          }
+        }
+      }
+    }
+  }
+}

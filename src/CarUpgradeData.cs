@@ -1,0 +1,11 @@
+public class CarUpgradeData
+{
+	public float Price;
+	public float Value;
+
+	public CarUpgradeData(float price, float value)
+	{
+		Price = price;
+		Value = value;
+	}
+}

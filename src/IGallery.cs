@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public abstract class IGallery : MonoBehaviour {
+
+	public abstract void ActivateTab(int tabIndex);
+
+}

@@ -1,0 +1,10 @@
+using System.Xml.Serialization;
+
+[XmlRoot("LevelContainer")]
+public class LevelContainer {
+
+	public  LevelContainer ()
+	{
+	
+	}
+}

@@ -1,0 +1,12 @@
+using System.Xml.Serialization;
+
+[XmlRoot("PlayerCarData")]
+public class PlayerCarData {
+	
+	public string Name;
+
+	public PlayerCarData(){
+		
+	}
+
+}
