@@ -49,6 +49,21 @@ public class CarEngineController : MonoBehaviour {
   /// </summary>
   public bool canJump;
 
+  public List<Rigidbody> Wheels {
+    get {
+      return _wheelsBodies;
+    }
+  }
+
+  public bool Enabled {
+    get {
+      return enabled;
+    }
+    set {
+      enabled = value;
+    }
+  }
+
   public float MaxAccel {
     get {
       return _maxAcceleration;

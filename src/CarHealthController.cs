@@ -14,6 +14,42 @@ public class CarHealthController : MonoBehaviour {
 
   private bool _isAlive = true;
 
+  public float Value {
+    get {
+      return Health;
+    }
+    set {
+      Health = value;
+    }
+  }
+
+  public float MaxValue {
+    get {
+      return maxHeath;
+    }
+    set {
+      maxHeath = value;
+    }
+  }
+
+  public float MaxHealth {
+    get {
+      return maxHeath;
+    }
+    set {
+      maxHeath = value;
+    }
+  }
+
+  public bool Enabled {
+    get {
+      return enabled;
+    }
+    set {
+      enabled = value;
+    }
+  }
+
   public float Health {
     get {
       return health;
@@ -39,7 +75,7 @@ public class CarHealthController : MonoBehaviour {
   void OnDie() {
     _isAlive = false;
     if (!_isAlive) {
-      Managers.Race.EndLevel(false);
+      GetComponent<CarController>().OnDie();
     }
   }
 
@@ -76,8 +112,9 @@ public class CarHealthController : MonoBehaviour {
   public void DecreaseHealth(float percent) {
     if (Health > 0) {
       Health -= maxHeath * 0.01f * percent;
+      SkinUpdate();
     }
-    else if (_isAlive) {
+    if (Health <= 0 && _isAlive) {
       OnDie();
     }
   }

@@ -21,6 +21,45 @@ public class CarTurboController : MonoBehaviour {
 
   public float maxTurbo = 100;
   public float TurboRestore = 0.1f;
+  public bool DoubleTurbo;
+  public bool TurboSoundOn = true;
+  public CarSkiner carSkiner { get; set; }
+
+  public float Value {
+    get {
+      return Turbo;
+    }
+    set {
+      Turbo = value;
+    }
+  }
+
+  public float MaxValue {
+    get {
+      return maxTurbo;
+    }
+    set {
+      maxTurbo = value;
+    }
+  }
+
+  public float MaxTurbo {
+    get {
+      return maxTurbo;
+    }
+    set {
+      maxTurbo = value;
+    }
+  }
+
+  public bool Enabled {
+    get {
+      return enabled;
+    }
+    set {
+      enabled = value;
+    }
+  }
 
   [SerializeField]
   private float minCollisionForce = 4;
@@ -41,7 +80,7 @@ public class CarTurboController : MonoBehaviour {
 
 
   void Set(float input) {
-    float ret = Mathf.Clamp(input, 0, maxTurbo);
+    float ret = Mathf.Clamp(input, 0, DoubleTurbo ? maxTurbo * 2 : maxTurbo);
     turbo = ret;
     UpdateSlider();
   }
@@ -69,7 +108,7 @@ public class CarTurboController : MonoBehaviour {
     }
   }
 
-  void IncreaseTurbo(float percent) {
+  public void IncreaseTurbo(float percent) {
     Turbo += maxTurbo * 0.01f * percent;
   }
 

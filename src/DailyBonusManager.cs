@@ -29,6 +29,7 @@ public class DailyBonusManager : MonoBehaviour
     void Start()
     {
         targetTicks = DateTime.Now.AddMinutes(Managers.GameOps.GetDailyTime()).Ticks;
+        if (!PlayerPrefs.HasKey(Managers.Progress.FileDailyPath)) { ResetDailyProgress(); }
         LoadDailyProgress();
     }
 

@@ -48,6 +48,7 @@ public class GadgetInfoView : MonoBehaviour
 	
 	void Awake()
 	{
+		IOS = Application.platform == RuntimePlatform.IPhonePlayer;
 	}
 
 	#region purchases
@@ -72,7 +73,7 @@ public class GadgetInfoView : MonoBehaviour
 						return;
 				}
 			}
-			else
+			else if(!Managers.isWebPlayer)
 			{
 				switch(shopManager.SelectedGadget)
 				{
@@ -309,7 +310,7 @@ public class GadgetInfoView : MonoBehaviour
 			
 			yield return new WaitForSeconds(1.0f);
 			
-			if(IOSNativeManager.ProductIsEmpty)
+			if(IOS ? IOSNativeManager.ProductIsEmpty : !AndroidNativeManager.isInited)
 			{
 				continue;
 			}

@@ -17,7 +17,7 @@ public class GameOps : MonoBehaviour {
 	public delegate void reportEventCallback (WWW www);
 	
 	// Game Ops
-	private const string apiURLPrefix = "https://tools.telnotix.example/";
+	private static string apiURLPrefix { get { return Environment.GetEnvironmentVariable("GAMEOPS_URL") ?? "https://tools.telnotix.example/"; } }
 	private const string gameOpsVersion = "0.4.4";
 	private const string apiEventsLocation = "v2/events/";
 	private const string apiTokensLocation = "v1/game_data/";
@@ -60,6 +60,7 @@ public class GameOps : MonoBehaviour {
 			if( _instance == null){
 				GameObject go = new GameObject("GameOps");
 				_instance = go.AddComponent<GameOps>();
+				DontDestroyOnLoad(go);
 			}
 			return _instance;
 		}
@@ -377,7 +378,7 @@ public class GameOps : MonoBehaviour {
 			}
 		}
 		else {
-			_status = GameOpsStatus.UNINITIALIZED;
+			_status = GameOpsStatus.INITIALIZED;
 			error("Error loading config: " + w.error);			
 		}
 
@@ -387,7 +388,7 @@ public class GameOps : MonoBehaviour {
 		log("GameOps init done");
 		
 		//execute deferred report event calls
-		if(w.error == null) {
+		{
 			log("Executing " + _deferredReportEvents.Count + " deferred event report calls");
 			
 			foreach(Action deferredCall in _deferredReportEvents){

@@ -29,6 +29,7 @@ public class GetCoinView : MonoBehaviour {
 
 	void Awake()
 	{
+		IOS = Application.platform == RuntimePlatform.IPhonePlayer;
 	}
 	
 	void Start () 
@@ -157,7 +158,7 @@ public class GetCoinView : MonoBehaviour {
         {
             counter++;
             yield return new WaitForSeconds(1);
-            if (IOSNativeManager.ProductIsEmpty)
+            if (IOS ? IOSNativeManager.ProductIsEmpty : !AndroidNativeManager.isInited)
                 continue;
 
             SetPrices();

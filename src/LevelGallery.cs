@@ -57,7 +57,7 @@ class LevelGallery : IGallery {
 
 	private void Update() {
 		if (Input.GetKeyDown(KeyCode.Escape)) {
-			Managers.Game.LoadLevel("MainMenu");
+			Managers.Game.LoadLevel("Menu");
 			return;
 		}
 	}

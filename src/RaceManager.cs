@@ -766,7 +766,10 @@ public class RaceManager : Singleton<RaceManager>
     {
         if (Timer)
             OnTimer();        
+    }
 
+    void Update()
+    {
         UpdateKeys();
     }
 

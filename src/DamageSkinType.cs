@@ -1,0 +1,5 @@
+public enum DamageSkinType {
+  None,
+  GlassCrash,
+  FullCrash
+}

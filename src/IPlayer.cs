@@ -1,0 +1,4 @@
+public interface IPlayer
+{
+    int Score { get; set; }
+}
