@@ -25,6 +25,8 @@ static class Program
         CultureInfo culture = CultureInfo.CurrentUICulture;
         if (culture.Name != "") Host.SystemLanguage = (culture.IsNeutralCulture ? culture : culture.Parent).EnglishName;
         Host.Log = Console.WriteLine;
+        // GameOps talks to this machine: the server stand-in's port unless GAMEOPS_URL says otherwise
+        if (Environment.GetEnvironmentVariable("GAMEOPS_URL") == null) Environment.SetEnvironmentVariable("GAMEOPS_URL", "http://127.0.0.1:5080/");
         Scenes.Register();
 
         if (!Commands.Run("load " + scene)) return 0;

@@ -31,7 +31,7 @@ public class CarAudioController : MonoBehaviour {
   }
 
   void PlaySound() {
-    if (_crashPlayList == null || _crashPlayList.Count == 0) {
+    if (!Managers.Audio.IsSound || _crashPlayList == null || _crashPlayList.Count == 0) {
       return;
     }
     if (_crashPlayList.Count > 1) {

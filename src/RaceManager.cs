@@ -476,11 +476,10 @@ public class RaceManager : Singleton<RaceManager>
     private void CalculateStars(bool isWon)
     {
         int countComplete = 0;
+        LocalLevelScore = 0;
         if (isWon)
         {
             bool isBonusTimeCollected = true;
-
-            LocalLevelScore = 0;
 
             for (int i = 1; i <= 3; i++)
             {

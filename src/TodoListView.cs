@@ -52,6 +52,7 @@ public class TodoListView : MonoBehaviour
 		Localize();
 		Initialize();
 		SetValues();
+		PlayCrossOut();
 		MainLine.GetComponent<TweenPositionOverride>().enabled=true;
 		Managers.Audio.Play("buttonMove");
 		CheckStarsRot();
