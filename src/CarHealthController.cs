@@ -114,7 +114,7 @@ public class CarHealthController : MonoBehaviour {
       Health -= maxHeath * 0.01f * percent;
       SkinUpdate();
     }
-    if (Health <= 0 && _isAlive) {
+    else if (_isAlive) {
       OnDie();
     }
   }

@@ -73,7 +73,7 @@ public class GadgetInfoView : MonoBehaviour
 						return;
 				}
 			}
-			else if(!Managers.isWebPlayer)
+			else
 			{
 				switch(shopManager.SelectedGadget)
 				{

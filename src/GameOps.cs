@@ -378,7 +378,7 @@ public class GameOps : MonoBehaviour {
 			}
 		}
 		else {
-			_status = GameOpsStatus.INITIALIZED;
+			_status = GameOpsStatus.UNINITIALIZED;
 			error("Error loading config: " + w.error);			
 		}
 
@@ -388,7 +388,7 @@ public class GameOps : MonoBehaviour {
 		log("GameOps init done");
 		
 		//execute deferred report event calls
-		{
+		if(w.error == null) {
 			log("Executing " + _deferredReportEvents.Count + " deferred event report calls");
 			
 			foreach(Action deferredCall in _deferredReportEvents){

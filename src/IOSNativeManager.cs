@@ -103,7 +103,7 @@ public class IOSNativeManager {
 	public static GadgetInfoView gadgetInfoView { 
 		get {
 			if (_gadgetInfoView == null)
-				_gadgetInfoView = Object.FindObjectOfType(typeof(GadgetInfoView)) as GadgetInfoView;
+				_gadgetInfoView = GameObject.Find("GadgetInfo").GetComponent<GadgetInfoView>();
 			return _gadgetInfoView;
 		}
 	}
@@ -168,19 +168,19 @@ public class IOSNativeManager {
 				break;
 		}
 		getCoin.LockScreen (false);
-		if (gadgetInfoView != null) gadgetInfoView.LockScreen (false);
+		gadgetInfoView.LockScreen (false);
 	}
 		
 	private static void onTransactionFailed (CEvent e) {
 		getCoin.LockScreen (false);
-		if (gadgetInfoView != null) gadgetInfoView.LockScreen (false);
+		gadgetInfoView.LockScreen (false);
 	}
 	private static void onVerificationResponce (CEvent e) {
 
 		IOSStoreKitVerificationResponce responce = e.data as IOSStoreKitVerificationResponce;
 
 		getCoin.LockScreen (false);
-		if (gadgetInfoView != null) gadgetInfoView.LockScreen (false);
+		gadgetInfoView.LockScreen (false);
 
 		Debug.Log("ORIJINAL JSON ON: " + responce.orijinalJSON);
 	}

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SocialPlatforms;
 
 
 public class InterfaceContainer : Singleton<InterfaceContainer>

@@ -52,14 +52,9 @@ public class NativeManager : Singleton<NativeManager>
             InAppPurchaseManager.instance.restorePurchases();
     }
 
-    // asks once for a rating on the store page of the platform
+    // the store page of the platform, to rate the game
     public void RateUs()
     {
-        if (PlayerPrefs.GetInt("RateUsAsked") == 1)
-            return;
-
-        PlayerPrefs.SetInt("RateUsAsked", 1);
-
         if (IOS)
             Managers.Game.LoadURLiOS();
         else

@@ -9,7 +9,7 @@ public class Player : IPlayer
 
         public int Score {
         get{
-		return _score = PlayerPrefs.GetInt("Score");
+		return _score;
 		}
        set {
 			_score = value;

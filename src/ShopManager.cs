@@ -108,14 +108,6 @@ public class ShopManager : MonoBehaviour
         }
     }
 
-    void Update()
-    {
-        if (Input.GetKeyDown(KeyCode.Escape))
-        {
-            Managers.Game.LoadLevel("Levels");
-        }
-    }
-
     // gadget buttons named "1", "2", "3"
     public void SelectGadget(GameObject go)
     {
@@ -167,10 +159,5 @@ public class ShopManager : MonoBehaviour
     public void ShowCarInfoWindow()
     {
         carInfoWindow.SetActive(true);
-    }
-
-    public void HideCarInfoWindow()
-    {
-        carInfoWindow.SetActive(false);
     }
 }

@@ -2,6 +2,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -11,6 +14,7 @@ public abstract class GameTest : IDisposable
 {
     protected readonly string Data = Path.Combine(Path.GetTempPath(), "dr-test-" + Guid.NewGuid().ToString("N"));
     protected readonly List<string> Log = new List<string>();
+    protected GameOpsServer.Server Server;
 
     protected GameTest()
     {
@@ -29,6 +33,25 @@ public abstract class GameTest : IDisposable
         Managers.CHEAT = false;
         Scenes.Register();
     }
+
+    /// The GameOps server stand-in on a free port of this machine, with the game's default config or the one given.
+    protected void StartServer(string config = null)
+    {
+        var free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        string file = Path.Combine(Data, "server_config.json");
+        File.WriteAllText(file, config ?? DefaultConfig);
+        Server = new GameOpsServer.Server();
+        Server.Start(port, file);
+        Environment.SetEnvironmentVariable("GAMEOPS_URL", "http://127.0.0.1:" + port + "/");
+    }
+
+    protected static string DefaultConfig { get { return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "gameops_config.json")); } }
+
+    /// The types of the events the server got, in order.
+    protected List<string> Events() { return Server.Events.Select(e => (string)e["event_type"]).ToList(); }
 
     /// Runs the example's typed commands.
     protected void Run(params string[] lines)
@@ -49,6 +72,7 @@ public abstract class GameTest : IDisposable
 
     public void Dispose()
     {
+        if (Server != null) Server.Stop();
         Host.Reset();
         Managers.CHEAT = false;
         InAppPurchaseManager.AnswerPaidForTest(null);

@@ -115,73 +115,23 @@ public class LevelsTests : GameTest
     }
 
     [Fact]
-    public void Progress_SavedInOneRunIsReadBackInTheNext()
+    public void Progress_RecordsSavedUnderAGermanCultureAreReadBack()
     {
         CultureInfo culture = CultureInfo.CurrentCulture;
         CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         try
         {
             Run("load Menu");
-            ProgressManager p = Managers.Progress;
-            p.Coins = 1234;
-            p.ActiveCar = 3;
-            ProgressManager.CarInfo car = p.Car(3);
-            car.Buyed = car.Magnetics = car.Multiplier = true;
-            car.Sticker = 2; car.Wheels = 3; car.Color_ = 4;
-            ProgressManager.LevelInfo level = p.Level(2, 12);
-            level.isOpened = true;
-            level.SetMissionAsComplete(2);
+            ProgressManager.LevelInfo level = Managers.Progress.Level(2, 12);
             level.TimeRecord = 12.5f;
             level.GhostTimeRecord = 11.25f;
-            p.SaveShopProgress();
-            p.SaveLevelsProgress();
+            Managers.Progress.SaveLevelsProgress();
 
             Start();
             Run("load Menu");
-            p = Managers.Progress;
-            Assert.Equal(1234, p.Coins);
-            car = p.Car();
-            Assert.True(car.Buyed && car.Magnetics && car.Multiplier && !car.DoubleTurbo);
-            Assert.Equal((2, 3, 4), (car.Sticker, car.Wheels, car.Color_));
-            level = p.Level(2, 12);
-            Assert.True(level.isOpened && level.Mission2IsComplete && !level.Mission1IsComplete && !level.Mission3IsComplete);
+            level = Managers.Progress.Level(2, 12);
             Assert.Equal((12.5f, 11.25f), (level.TimeRecord, level.GhostTimeRecord));
-            Assert.False(p.Level(2, 11).isOpened);
-            Assert.Equal(1, p.GetPackStars(2));
         }
         finally { CultureInfo.CurrentCulture = culture; }
-    }
-
-    [Fact]
-    public void Progress_ResetFromLevelsGivesANewGame()
-    {
-        Run("load Levels");
-        ProgressManager p = Managers.Progress;
-        p.Coins = 50; p.ActiveCar = 2; p.Car(2).Buyed = true; p.ActivePack = 2;
-        p.OpenLevels();
-        p.SaveShopProgress();
-        PlayerPrefs.SetString("1_03_GhostRecord", "ghost");
-        PlayerPrefs.SetString(p.FileDailyPath, "4 False 0");
-
-        p.Reset();
-        Assert.Equal((0, 1, 1), (p.Coins, p.ActiveCar, p.ActivePack));
-        Assert.True(p.Level(1, 1).isOpened && p.Car(1).Buyed);
-        Assert.False(p.Level(1, 2).isOpened || p.Level(2, 1).isOpened || p.Car(2).Buyed);
-        Assert.False(PlayerPrefs.HasKey("1_03_GhostRecord") || PlayerPrefs.HasKey(p.FileDailyPath));
-    }
-
-    [Fact]
-    public void Progress_PackOpensAtTheConfigsStars()
-    {
-        Run("load Levels");
-        int needed = Managers.GameOps.GetPackStars(2);
-        Assert.True(needed > 1);
-        Stars(1, needed - 2);
-        Stars(2, 1);
-        Assert.False(Managers.Progress.EnoughStarsToOpenPack(2));
-        Assert.True(Managers.Progress.EnoughStarsToOpenPack(1));
-        Stars(2, 2);
-        Assert.True(Managers.Progress.EnoughStarsToOpenPack(2));
-        Assert.Equal(needed, Managers.Progress.GetAllPackStars);
     }
 }

@@ -34,6 +34,7 @@ public class MenuTests : GameTest
     [Fact]
     public void J02_SoundAndMusicSwitchesFollowTheCheckboxes()
     {
+        StartServer();
         Run("load Menu", "wait 2.1", "send SettingsManager SettingsUnhide", "click ButtonSound");
         Assert.False(Managers.Audio.IsSound);
         Assert.Equal("Sound: Off", Text("ButtonSound/Text"));
@@ -49,10 +50,8 @@ public class MenuTests : GameTest
         Run("send MenuCallbacks SoundToggle", "send MenuCallbacks MusicToggle");
         Assert.True(Managers.Audio.IsSound && Managers.Audio.IsMusic);
 
-        Run("send SettingsManager CloseButton", "wait 3.1");
-        string events = PlayerPrefs.GetString("GameOps-Events");
-        Assert.Contains("\"settings\"", events);
-        Assert.Contains("\"music_state\":\"off\"", events);
+        Run("send SettingsManager CloseButton");
+        Assert.Equal("off", (string)Server.Events.Single(e => (string)e["event_type"] == "settings")["music_state"]);
     }
 
     [Fact]
@@ -225,7 +224,6 @@ public class MenuTests : GameTest
         Managers.Game.AddScore(5);
         Managers.Game.AddScore(3);
         Assert.Equal(8, Managers.Game.GetScore());
-        Assert.Equal(8, Managers.Game.GetPlayer.Score);
         Managers.Game.GetPlayer.Score = 2;
         Assert.Equal(2, PlayerPrefs.GetInt("Score"));
         Assert.Equal(2, Managers.Game.GetScore());

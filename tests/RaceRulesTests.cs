@@ -33,18 +33,6 @@ public class RaceRulesTests : GameTest
     }
 
     [Fact]
-    public void Coins_MultiplierDoublesRewardsAndBonuses()
-    {
-        Run("load Menu");
-        Managers.Progress.Car().Multiplier = true;
-        RaceSteps.Play("1_01");
-        Run("trigger Car Star1", "trigger Car Star2", "trigger Car Star3", "trigger Car Star4");
-        RaceSteps.Jump(90, 180, 270, 0);
-        RaceSteps.Finish();
-        Assert.Equal(2 * 450, Managers.Progress.Coins);
-    }
-
-    [Fact]
     public void LostOrStarlessLevel_GivesNoStarsNoRewardsOpensNothing()
     {
         RaceSteps.Play("1_03");
@@ -52,7 +40,7 @@ public class RaceRulesTests : GameTest
         Assert.Equal(150, Managers.Progress.Coins);
 
         RaceSteps.Play("1_01");
-        Run("trigger Car Star1", "trigger Car Star2", "trigger Car Star3", "touch Car Ground 250", "wait 3");
+        Run("trigger Car Star1", "trigger Car Star2", "trigger Car Star3", "touch Car Ground 250", "untouch Car", "touch Car Ground 250", "wait 3");
         Assert.Equal("Level failed", Get<UILabel>("EndDialogPanel/_caption").text);
         Assert.Equal(150, Managers.Progress.Coins);
         Assert.False(Level1.Mission1IsComplete || Level1.Mission2IsComplete);

@@ -46,6 +46,7 @@ public class RaceTests : GameTest
     [Fact]
     public void J13_LevelStart_HelpThenTodoListThenCountdownStartsRace()
     {
+        StartServer();
         Run("load Menu", "send MenuCallbacks Play Levels", "wait 1", "send LevelsGalleryManager ShowLevels 1", "send LevelsGalleryManager Play 1", "wait 1");
         Assert.True(Find("HelpPanel").activeSelf);
         Assert.False(Find("TodoListPanel").activeSelf);
@@ -62,8 +63,7 @@ public class RaceTests : GameTest
         Assert.True(Managers.Race.LevelStarted && Managers.Race.Timer);
         Assert.True(RaceSteps.Playing("engineStart00"));
         Assert.True(Get<Rigidbody>("Car").appliedTorque.z > 0);
-        Run("wait 3.5");
-        Assert.Contains("\"level_started\"", PlayerPrefs.GetString("GameOps-Events"));
+        Assert.Contains("level_started", Events());
     }
 
     [Fact]
@@ -155,8 +155,10 @@ public class RaceTests : GameTest
         Assert.Equal(55f, health.Value);
         Assert.Equal(0.55f, Get<PowerBars>("PowerBars").HealthSlider.sliderValue, 2);
         Assert.Equal(DamageSkinType.GlassCrash, Get<CarSkinController>("Car").damageSkin);
-        Run("touch Car Ground 120", "wait 3");
+        Run("touch Car Ground 120", "untouch Car");
         Assert.Equal(0f, health.Value);
+        Assert.True(Managers.Race.LevelStarted);
+        Run("touch Car Ground 30", "wait 3");
         Assert.False(Managers.Race.LevelStarted);
         Assert.Equal("Level failed", Text("EndDialogPanel/_caption"));
         Assert.False(Find("EndDialogPanel/Next").activeSelf);

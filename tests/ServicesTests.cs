@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Xml.Serialization;
 using Boomlagoon.JSON;
 using UnityEngine;
@@ -11,26 +9,6 @@ using Xunit;
 
 public class ServicesTests : GameTest
 {
-    GameOpsServer.Server StartServer()
-    {
-        var free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        int port = ((IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
-        string config = Path.Combine(Data, "server_config.json");
-        File.WriteAllText(config, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "gameops_config.json"))
-            .Replace("\"CarCollector\": 1000", "\"CarCollector\": 4321"));
-        var server = new GameOpsServer.Server();
-        server.Start(port, config);
-        Environment.SetEnvironmentVariable("GAMEOPS_URL", "http://127.0.0.1:" + port + "/");
-        return server;
-    }
-
-    static List<string> Types(GameOpsServer.Server server)
-    {
-        return server.Events.Select(e => (string)e["event_type"]).ToList();
-    }
-
     static string UserId()
     {
         return JSONObject.Parse(PlayerPrefs.GetString("GameOps")).GetString("userId");
@@ -39,57 +17,56 @@ public class ServicesTests : GameTest
     [Fact]
     public void J29_GameOpsServerGivesConfigGetsEventsTokensAndEmail()
     {
-        var server = StartServer();
-        try
-        {
-            Run("load 1_01", "wait 0.2");
-            Assert.Equal(4321, Managers.GameOps.AchiRewards.CarCollector);
-            Assert.Equal(new[] { "first_run", "session_start" }, Types(server));
-            string user = UserId();
+        StartServer(DefaultConfig.Replace("\"CarCollector\": 1000", "\"CarCollector\": 4321"));
+        Run("load 1_01", "wait 0.2");
+        Assert.Equal(4321, Managers.GameOps.AchiRewards.CarCollector);
+        Assert.Equal(new[] { "first_run", "session_start" }, Events());
+        string user = UserId();
 
-            Managers.CHEAT = true;
-            Run("send HelpPanel HideHelp", "send TodoListPanel CloseAndPlay", "wait 3.5", "key L", "wait 1",
-                "load Menu", "send SettingsManager SettingsUnhide", "send SettingsManager CloseButton");
-            Assert.Equal(new[] { "level_started", "level_ended", "settings" }, Types(server).Skip(2).Where(t => t.StartsWith("level") || t == "settings"));
-            Assert.Equal(1, server.Events.Single(e => (string)e["event_type"] == "level_started")["level"].GetValue<double>());
+        Managers.CHEAT = true;
+        Run("send HelpPanel HideHelp", "send TodoListPanel CloseAndPlay", "wait 3.5", "key L", "wait 1",
+            "load Menu", "send SettingsManager SettingsUnhide", "send SettingsManager CloseButton");
+        Assert.Equal(new[] { "level_started", "level_ended", "settings" }, Events().Skip(2).Where(t => t.StartsWith("level") || t == "settings"));
+        Assert.Equal(1, Server.Events.Single(e => (string)e["event_type"] == "level_started")["level"].GetValue<double>());
 
-            string token = null, state = null;
-            GameOps.SetUserEmail("ann@example.com");
-            GameOps.GetToken("{\"coins\":5}", t => token = t);
-            Run("wait 0.1");
-            GameOps.UseToken(token, s => state = s);
-            Run("wait 0.1");
-            Assert.Equal("{\"coins\":5}", state);
-            Assert.Equal("ann@example.com", server.Emails[user]);
+        string token = null, state = null;
+        GameOps.SetUserEmail("ann@example.com");
+        GameOps.GetToken("{\"coins\":5}", t => token = t);
+        Run("wait 0.1");
+        GameOps.UseToken(token, s => state = s);
+        Run("wait 0.1");
+        Assert.Equal("{\"coins\":5}", state);
+        Assert.Equal("ann@example.com", Server.Emails[user]);
 
-            server.Events.Clear();
-            Start();
-            Run("load Menu", "wait 0.2");
-            Assert.Equal(user, UserId());
-            Assert.Equal(new[] { "session_start" }, Types(server));
-        }
-        finally { server.Stop(); }
+        Server.Events.Clear();
+        Start();
+        Run("load Menu", "wait 0.2");
+        Assert.Equal(user, UserId());
+        Assert.Equal(new[] { "session_start" }, Events());
     }
 
     [Fact]
-    public void GameOpsWithoutServerStoresEventsAndResendsThemWithSessionEnd()
+    public void GameOpsWithoutServerAtStartSendsNothing_EventsFailingLaterAreResentWithSessionEnd()
     {
         Run("load Menu", "send SettingsManager SettingsUnhide", "send SettingsManager CloseButton", "wait 3.5", "suspend");
         Assert.IsType<MenuState>(Managers.Game.State);
         Assert.Equal(1000, Managers.GameOps.AchiRewards.CarCollector);
+        Assert.False(PlayerPrefs.HasKey("GameOps-Events") || PlayerPrefs.HasKey("GameOps-SessionEndEvent"));
+
+        StartServer();
+        Start();
+        Run("load Menu", "wait 0.2");
+        Server.Stop();
+        Run("send SettingsManager SettingsUnhide", "send SettingsManager CloseButton", "wait 3.5", "suspend");
         JSONArray stored = JSONArray.Parse(PlayerPrefs.GetString("GameOps-Events"));
         Assert.Equal("settings", stored.Single().Obj.GetString("event_type"));
         Assert.Contains("session_end", PlayerPrefs.GetString("GameOps-SessionEndEvent"));
 
-        var server = StartServer();
-        try
-        {
-            Start();
-            Run("load Menu", "wait 0.2");
-            Assert.Equal(new[] { "session_end", "settings", "first_run", "session_start" }, Types(server));
-            Assert.False(PlayerPrefs.HasKey("GameOps-Events") || PlayerPrefs.HasKey("GameOps-SessionEndEvent"));
-        }
-        finally { server.Stop(); }
+        StartServer();
+        Start();
+        Run("load Menu", "wait 0.2");
+        Assert.Equal(new[] { "session_end", "settings", "session_start" }, Events());
+        Assert.False(PlayerPrefs.HasKey("GameOps-Events") || PlayerPrefs.HasKey("GameOps-SessionEndEvent"));
     }
 
     [Fact]

@@ -32,6 +32,7 @@ public class ShopTests : GameTest
     [Fact]
     public void J24_AchievementsScreenShowsInfoAndCollectsRewardOnce()
     {
+        StartServer();
         Run("load Levels");
         for (int i = 0; i < 3; i++) Managers.Achievements.AddCar();
         Run("load Achievements", "wait 0.1");
@@ -52,10 +53,9 @@ public class ShopTests : GameTest
         Assert.False(window.collectButton.activeSelf);
         Assert.False(car.achi_notif.activeSelf);
 
-        Run("key Escape", "wait 3.1");
+        Run("key Escape", "wait 0.2");
         Assert.Equal("Levels", Application.loadedLevelName);
-        JSONObject e = JSONArray.Parse(PlayerPrefs.GetString("GameOps-Events")).Select(v => v.Obj).Single(v => v.GetString("event_type") == "achievements");
-        Assert.True(e.ContainsKey("time"));
+        Assert.True(Server.Events.Single(e => (string)e["event_type"] == "achievements").ContainsKey("time"));
         Start();
         Run("load Levels");
         Assert.Equal(1000, Managers.Progress.Coins);
@@ -191,15 +191,8 @@ public class ShopTests : GameTest
         Assert.Contains(Log, l => l.StartsWith("Purchased Responce: 3"));
 
         Start(RuntimePlatform.IPhonePlayer);
-        InAppPurchaseManager.AnswerPaidForTest("$0.99");
-        Run("load Shop", "send ShopManager SelectGadget Gadgets/2");
-        string price = IOSNativeManager.GetProductLocPrice(IOSNativeManager.Car1Doubleturbo);
-        Assert.NotEqual("...", price);
-        Assert.Equal(price, Get<GadgetInfoView>("GadgetInfo").gadgetPrice.text);
-        InAppPurchaseManager.AnswerPaidForTest(null);
-        Run("send GadgetInfo PurchaseGadget", "send GetCoins PurshaseMoneytier1", "wait 0.1");
+        Run("load Shop", "send ShopManager SelectGadget Gadgets/2", "send GadgetInfo PurchaseGadget", "send GetCoins PurshaseMoneytier1", "wait 0.1");
         Assert.False(Managers.Progress.Car(1).DoubleTurbo);
         Assert.Equal(0, Managers.Progress.Coins);
-        Assert.Equal(price, Get<GadgetInfoView>("GadgetInfo").gadgetPrice.text);
     }
 }

@@ -80,7 +80,6 @@ namespace Boomlagoon.JSON
 
         public string GetString(string key) { return this[key].Str; }
         public double GetNumber(string key) { return this[key].Number; }
-        public bool GetBoolean(string key) { return this[key].Boolean; }
         public JSONObject GetObject(string key) { return this[key].Obj; }
         public JSONArray GetArray(string key) { return this[key].Array; }
 

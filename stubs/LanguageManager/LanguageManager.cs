@@ -70,7 +70,6 @@ public class LanguageManager : MonoBehaviour
     static readonly Dictionary<string, string> SystemLanguageCodes = new Dictionary<string, string>
     {
         { "English", "en" }, { "Russian", "ru" }, { "German", "de" }, { "French", "fr" }, { "Portuguese", "pt" },
-        { "Spanish", "es" }, { "Italian", "it" }, { "Dutch", "nl" }, { "Polish", "pl" }, { "Ukrainian", "uk" },
-        { "Japanese", "ja" }, { "Chinese", "zh" }, { "Korean", "ko" }, { "Turkish", "tr" }
+        { "Spanish", "es" }
     };
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
         static string dataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "DesktopRacingData");
 
         public static void RegisterScene(string name, Action build) { scenes[name] = build; }
-        public static void ClearScenes() { scenes.Clear(); }
         public static string DataPath { get { return dataPath; } set { dataPath = value; PlayerPrefs.cache = null; } }
         public static RuntimePlatform Platform { get; set; } = RuntimePlatform.WindowsPlayer;
         public static string SystemLanguage { get; set; } = "English";

@@ -34,7 +34,6 @@ namespace UnityEngine
         }
 
         public static Object FindObjectOfType(Type type) { return Engine.Find(type).FirstOrDefault(); }
-        public static Object[] FindObjectsOfType(Type type) { return Engine.Find(type).ToArray(); }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Copy(original, position, rotation); }
         public static Object Instantiate(Object original) { return Copy(original, null, null); }

@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         public Vector3 velocity, angularVelocity, centerOfMass;
         public float mass = 1f, maxAngularVelocity = 7f;
-        public bool isKinematic;
         /// <summary>Sums of what was applied (world space); nothing moves.</summary>
         public Vector3 appliedForce, appliedTorque;
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { appliedForce += force; }

@@ -61,7 +61,6 @@ namespace UnityEngine
         public static string persistentDataPath { get { return Host.DataPath; } }
         public static RuntimePlatform platform { get { return Host.Platform; } }
         public static bool isWebPlayer { get { return platform == RuntimePlatform.WindowsWebPlayer || platform == RuntimePlatform.OSXWebPlayer; } }
-        public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static string absoluteURL { get { return ""; } }
 
@@ -96,7 +95,7 @@ namespace UnityEngine
         internal static Dictionary<string, object> cache;
         static string FilePath { get { return Path.Combine(Host.DataPath, "PlayerPrefs.txt"); } }
 
-        // one line a key: key \t type (i, f, s) \t value, with \\, \t and \n escaped
+        // one line a key: key \t type (i, s) \t value, with \\, \t and \n escaped
         static Dictionary<string, object> Prefs
         {
             get
@@ -109,7 +108,7 @@ namespace UnityEngine
                         string[] p = line.Split('\t');
                         if (p.Length != 3) continue;
                         string k = Unescape(p[0]), v = Unescape(p[2]);
-                        cache[k] = p[1] == "i" ? int.Parse(v) : p[1] == "f" ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : (object)v;
+                        cache[k] = p[1] == "i" ? int.Parse(v) : (object)v;
                     }
                 return cache;
             }
@@ -127,19 +126,15 @@ namespace UnityEngine
         static T Get<T>(string key, T defaultValue) { object v; return Prefs.TryGetValue(key, out v) && v is T t ? t : defaultValue; }
 
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value); }
         public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
-        public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
         public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
         public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
-        public static void DeleteAll() { Prefs.Clear(); Save(); }
         public static void Save()
         {
             Directory.CreateDirectory(Host.DataPath);
-            File.WriteAllLines(FilePath, Prefs.Select(p => Escape(p.Key) + "\t" + (p.Value is int ? "i" : p.Value is float ? "f" : "s") + "\t"
-                + Escape(p.Value is float f ? f.ToString("R", System.Globalization.CultureInfo.InvariantCulture) : p.Value.ToString())));
+            File.WriteAllLines(FilePath, Prefs.Select(p => Escape(p.Key) + "\t" + (p.Value is int ? "i" : "s") + "\t" + Escape(p.Value.ToString())));
         }
     }
 
@@ -159,4 +154,10 @@ namespace UnityEngine
         }
         public static T Load<T>(string path) where T : Object { return Load(path) as T; }
     }
+}
+
+// InterfaceContainer names this namespace and uses none of its types; a namespace is only seen with a type in it
+namespace UnityEngine.SocialPlatforms
+{
+    interface ISocialPlatform { }
 }
