@@ -46,7 +46,7 @@ public static class Commands
                 case "touch": Touch(Obj(a[1]), Obj(a[2]), a.Length > 3 ? Num(a[3]) : 0f); Frames(1); break;
                 case "untouch":
                     foreach (Contact c in Obj(a[1]).GetComponents<Contact>()) { c.Send("OnCollisionExit"); Object.DestroyImmediate(c); }
-                    Frames(1);
+                    Frames(2); // at least one physics step sees it
                     break;
                 case "trigger": Obj(a[1]).SendMessage("OnTriggerEnter", Collider(Obj(a[2]))); Frames(1); break;
                 case "suspend":
@@ -68,7 +68,7 @@ public static class Commands
                         Console.WriteLine("  " + kv[0] + " = " + (v.Length > 200 ? v.Substring(0, 200) + "... (" + v.Length + " chars)" : v));
                     }
                     break;
-                case "quit": return false;
+                case "quit": Host.Quit(); return false;
                 default: Console.WriteLine(Help); break;
             }
         }

@@ -9,7 +9,7 @@ static class Program
 {
     static int Main(string[] args)
     {
-        string scene = "Menu";
+        string scene = "Comics"; // the build's first scene: no code loads it
         for (int i = 0; i < args.Length; i += 2)
         {
             string value = i + 1 < args.Length ? args[i + 1] : null;

@@ -279,7 +279,9 @@ public static class Scenes
         var ic = W.Add<InterfaceContainer>(ui, "InterfaceContainer");
         GameObject hud = ic.InterfacePanel = W.Go("InterfacePanel", ic.gameObject);
         var bars = W.Add<PowerBars>(hud, "PowerBars");
-        W.Go("Turbo_x2Label", bars.gameObject).AddComponent<UILabel>().enabled = false;
+        var x2 = W.Go("Turbo_x2Label", bars.gameObject).AddComponent<UILabel>();
+        x2.text = "x2";
+        x2.enabled = false;
         bars.HealthSlider = W.Add<UISlider>(bars.gameObject, "HealthSlider");
         bars.TurboSlider = W.Add<UISlider>(bars.gameObject, "TurboSlider");
         var progress = W.Add<TrackProgressBar>(hud, "TrackProgressBar");

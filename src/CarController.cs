@@ -29,6 +29,8 @@ public class CarController : MonoBehaviour {
   float _leadTime;
 
   BonusMesseges _bonus;
+  CheckFlipLabel _checkFlip;
+  PowerBars _powerBars;
   TrackProgressBar _progressBar;
 
   public CarHealthController ModuleHealth {
@@ -144,18 +146,28 @@ public class CarController : MonoBehaviour {
         _inAir = true;
         _airRotation = 0;
         _airTime = 0;
+        if (IsPlayer) {
+          Bonus.ShowAirTime(true);
+        }
       }
       _airRotation += turn;
       _airTime += Time.deltaTime;
+      if (IsPlayer) {
+        ShowFlipCheck(_airRotation);
+      }
     }
     else if (_inAir) {
       _inAir = false;
       Landed();
     }
 
-    if (IsPlayer && !Managers.Race.Level.TypeIsNormal && ProgressBar.CurrentCarPlaceInt() == 1) {
-      _leadTime += Time.deltaTime;
-      Managers.Race.AddLeaderTime(_leadTime);
+    if (IsPlayer && !Managers.Race.Level.TypeIsNormal) {
+      bool leader = ProgressBar.CurrentCarPlaceInt() == 1;
+      Bonus.ShowLeaderTime(leader);
+      if (leader) {
+        _leadTime += Time.deltaTime;
+        Managers.Race.AddLeaderTime(_leadTime);
+      }
     }
   }
 
@@ -194,7 +206,19 @@ public class CarController : MonoBehaviour {
     }
     if (IsPlayer) {
       Managers.Race.AddAirTime(_airTime);
+      Bonus.ShowAirTime(false);
+      ShowFlipCheck(0);
     }
+  }
+
+  /// <summary>
+  /// Шкала переворота: доля текущего оборота и обороты за прыжок (назад - со знаком минус, как в OnFlip)
+  /// </summary>
+  void ShowFlipCheck(float rotation) {
+    float sign = rotation > 0 ? -1 : 1;
+    float turns = Mathf.Abs(rotation) / 360f;
+    CheckFlip.SetField(sign * (turns - (int)turns));
+    CheckFlip.SetLabel((int)sign * (int)turns);
   }
 
   void OnTriggerEnter(Collider other) {
@@ -210,6 +234,7 @@ public class CarController : MonoBehaviour {
         Managers.Race.FirstPlaceCount = ProgressBar.CurrentCarPlaceInt() == 1 ? 1 : 0;
       }
       Managers.Race.StoppedGame(true);
+      Bonus.ShowSlowing(0.25f);
     }
   }
 
@@ -219,6 +244,24 @@ public class CarController : MonoBehaviour {
         _bonus = (BonusMesseges)FindObjectOfType(typeof(BonusMesseges));
       }
       return _bonus;
+    }
+  }
+
+  CheckFlipLabel CheckFlip {
+    get {
+      if (_checkFlip == null) {
+        _checkFlip = (CheckFlipLabel)FindObjectOfType(typeof(CheckFlipLabel));
+      }
+      return _checkFlip;
+    }
+  }
+
+  PowerBars Bars {
+    get {
+      if (_powerBars == null) {
+        _powerBars = (PowerBars)FindObjectOfType(typeof(PowerBars));
+      }
+      return _powerBars;
     }
   }
 
@@ -266,6 +309,7 @@ public class CarController : MonoBehaviour {
     else {
       ModuleTurbo.IncreaseTurbo(flips > 1 ? 40 : 30);
     }
+    Bars.AnimTurbo();
   }
 
   public virtual void OnDie() {

@@ -113,6 +113,9 @@ public class CarHealthController : MonoBehaviour {
     if (Health > 0) {
       Health -= maxHeath * 0.01f * percent;
       SkinUpdate();
+      if (CompareTag("Car")) {
+        ((PowerBars)FindObjectOfType(typeof(PowerBars))).AnimHealth();
+      }
     }
     else if (_isAlive) {
       OnDie();

@@ -68,8 +68,8 @@ public class ProgressManager : Singleton<ProgressManager>
 
     public LevelInfo Level(int pack, int n) { return _levels[pack - 1, n - 1]; }
 
-    // the levels raced against AI cars, the same in every pack (LevelData.TypeIsNormal is the opposite)
-    public bool isRace(int level) { return level % 2 == 0; }
+    // the levels raced against AI cars, the same in every pack (LevelData.TypeIsNormal is the opposite); 0 is no level
+    public bool isRace(int level) { return level > 0 && level % 2 == 0; }
 
     public int GetPackStars(int pack)
     {

@@ -60,6 +60,7 @@ public class WindowLock : MonoBehaviour
         Hide();
         if (_confirm == "reset")
         {
+            ((SettingsManager)FindObjectOfType(typeof(SettingsManager))).stat.reset_pressed = true;
             Managers.Progress.Reset();
         }
         else if (_confirm == "cheat")

@@ -92,6 +92,9 @@ public class LevelsTests : GameTest
         Run("wait 0.1");
         Assert.Equal("1_01", Application.loadedLevelName);
         Assert.Null(Find("PreloadManager"));
+        Run("send MenuCallbacks Play Levels", "wait 0.02");
+        Assert.True(Find("PreloadManager/Default").activeSelf);
+        Assert.False(Find("PreloadManager/Racing").activeSelf);
     }
 
     [Fact]

@@ -104,6 +104,7 @@ public class MenuTests : GameTest
     [Fact]
     public void J05_ResetGameOnlyOnConfirm()
     {
+        StartServer();
         Run("load Menu");
         ProgressManager p = Managers.Progress;
         p.Coins = 700;
@@ -121,8 +122,9 @@ public class MenuTests : GameTest
         Assert.Equal(700, p.Coins);
         Assert.True(p.Level(1, 2).isOpened);
 
-        Run("send SettingsManager ShowDelWindow", "send WindowLock Confirm");
+        Run("send SettingsManager ShowDelWindow", "send WindowLock Confirm", "send SettingsManager CloseButton");
         Assert.False(Find("WindowLock/window").activeSelf);
+        Assert.Equal("true", (string)Server.Events.Single(e => (string)e["event_type"] == "settings")["reset_pressed"]);
         Start();
         Run("load Menu");
         p = Managers.Progress;
@@ -227,5 +229,7 @@ public class MenuTests : GameTest
         Managers.Game.GetPlayer.Score = 2;
         Assert.Equal(2, PlayerPrefs.GetInt("Score"));
         Assert.Equal(2, Managers.Game.GetScore());
+        Run("quit");
+        Assert.Equal(0, PlayerPrefs.GetInt("Score"));
     }
 }

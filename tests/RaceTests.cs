@@ -114,9 +114,19 @@ public class RaceTests : GameTest
     {
         RaceSteps.Play("1_01");
         var turbo = Get<CarTurboController>("Car");
+        var bonus = Get<BonusMesseges>("BonusMesseges");
+        var gauge = Get<UIFilledSprite>("CheckFlip/Field");
         Run("untouch Car/WheelB", "wait 1");
+        Assert.True(bonus.AirTime.activeSelf);
         float before = turbo.Value;
-        RaceSteps.Jump(270, 180, 90, 0, 270, 180, 90, 0);
+        Run("move Car 20 5 270", "move Car 20 5 180", "move Car 20 5 90", "move Car 20 5 0", "move Car 20 5 270", "move Car 20 5 180");
+        Assert.Equal(0.5f, gauge.fillAmount, 2);
+        Assert.False(gauge.invert);
+        Assert.Equal("-1", Text("CheckFlip/Label"));
+        RaceSteps.Jump(90, 0);
+        Assert.False(bonus.AirTime.activeSelf);
+        Assert.Equal(0f, gauge.fillAmount);
+        Assert.True(Find("PowerBars/TurboIcon").transform.localScale.x > 1f);
         Assert.Equal(2, Managers.Race.FlipCount);
         Assert.Equal(2, Managers.Race.FrontFlipCount);
         Assert.Equal(0, Managers.Race.BackFlipCount);
@@ -124,7 +134,6 @@ public class RaceTests : GameTest
         Assert.True(Managers.Achievements.DoubleFlip.isComplete);
         Assert.True(Managers.Race.AirTimeCount >= 1.2f);
         Assert.Equal("2", Text("flip/_currentValLabel"));
-        var bonus = Get<BonusMesseges>("BonusMesseges");
         Assert.Equal("FRONT FLIP [ffbb00]x2", bonus.flipLabel.text);
         Assert.Equal("+60%", bonus.plus30Label.text);
         Assert.True(bonus.flipLabel.enabled);

@@ -164,22 +164,17 @@ public class ServicesTests : GameTest
     [Fact]
     public void J32_HudPiecesTweensPopupAndFireworks()
     {
-        Run("load 1_01", "send HelpPanel HideHelp", "send CheckFlip SetField -0.5", "send CheckFlip SetLabel 2");
-        Assert.True(Get<UIFilledSprite>("CheckFlip/Field").invert);
-        Assert.Equal(0.5f, Get<UIFilledSprite>("CheckFlip/Field").fillAmount);
-        Assert.Equal("-2", Get<UILabel>("CheckFlip/Label").text);
-
+        Run("load 1_01", "send HelpPanel HideHelp");
         var bonus = Get<BonusMesseges>("BonusMesseges");
         var cross = Get<UIFilledSprite>("CrossOut1");
         var popup = Get<AchievementsPopup>("AchievementsPopup");
         var fire = Get<FireworkView>("Fire Camera");
         popup.Show("Unlocked", 7, "Double Flip");
         fire.PlayFirework();
-        Run("send BonusMesseges ShowFlip -2", "send BonusMesseges ShowSlowing 0.4", "send CrossOut1 StartTween", "send MainLine PlayTween", "wait 0.5");
+        Run("send BonusMesseges ShowFlip -2", "send CrossOut1 StartTween", "send MainLine PlayTween", "wait 0.5");
         Assert.Equal("BACK FLIP [ffbb00]x2", bonus.flipLabel.text);
         Assert.Equal("+40%", bonus.plus30Label.text);
         Assert.True(bonus.flipLabel.enabled);
-        Assert.False(bonus.Slowing.activeSelf);
         Assert.InRange(cross.fillAmount, 0.2f, 0.8f);
         Assert.True(Get<TweenPositionOverride>("MainLine").enabled);
         Assert.Equal(60f, popup.transform.localPosition.y);
@@ -196,6 +191,21 @@ public class ServicesTests : GameTest
         Assert.False(bonus.flipLabel.enabled);
         Assert.Equal(100f, popup.transform.localPosition.y);
         Assert.False(popup.GetComponent<UIPanel>().enabled);
+
+        // in a race: the leader message while 1st, the health icon pulses on a hit, the photo finish in slow motion
+        RaceSteps.Play("1_02");
+        bonus = Get<BonusMesseges>("BonusMesseges");
+        Run("move Car 50 1 0");
+        Assert.True(bonus.LeaderTime.activeSelf);
+        Run("move Car 1 1 0");
+        Assert.False(bonus.LeaderTime.activeSelf);
+        Run("touch Car Ground 60", "wait 0.05");
+        Assert.True(Find("PowerBars/HealthIcon").transform.localScale.x > 1f);
+        Run("move Car 100 1 0", "trigger Car Finish");
+        Assert.True(bonus.Slowing.activeSelf && Time.timeScale < 1f);
+        Assert.True(RaceSteps.Playing("photo_shot"));
+        Run("wait 1.1");
+        Assert.False(bonus.Slowing.activeSelf);
     }
 
     [Fact]

@@ -30,6 +30,14 @@ namespace UnityEngine
         /// Instantiate makes live copies. Call it before adding components.</summary>
         public static GameObject Prefab(GameObject go) { go.asset = true; return go; }
 
+        /// <summary>Ends the run as Unity does at quit: the live scripts get OnDisable.</summary>
+        public static void Quit()
+        {
+            QuitRequested = true;
+            foreach (MonoBehaviour mb in Engine.behaviours.ToArray())
+                if (mb.awoken && !mb.destroyed && mb.gameObject.activeInHierarchy) mb.enabled = false;
+        }
+
         public static void Run(float seconds) { for (int i = (int)Math.Round(seconds * 60f); i > 0; i--) Frame(); }
 
         public static void Frame(float deltaTime = 1f / 60f)

@@ -72,7 +72,7 @@ namespace UnityEngine
             return op;
         }
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
-        public static void Quit() { Debug.Log("Application.Quit"); Host.QuitRequested = true; }
+        public static void Quit() { Debug.Log("Application.Quit"); Host.Quit(); }
     }
 
     public static class Debug
