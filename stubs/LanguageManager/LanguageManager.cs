@@ -53,13 +53,11 @@ public class LanguageManager : MonoBehaviour
         return value;
     }
 
-    // Application.systemLanguage as a code, when the game has strings for it; "en" otherwise
+    // Application.systemLanguage as a code, when the game has strings for it (the languages below); "en" otherwise
     public string GetSystemLanguage()
     {
         string code;
-        if (SystemLanguageCodes.TryGetValue(Host.SystemLanguage, out code) && Resources.Load<TextAsset>("Languages/" + code) != null)
-            return code;
-        return "en";
+        return SystemLanguageCodes.TryGetValue(Host.SystemLanguage, out code) ? code : "en";
     }
 
     public void SetDefaultLanguage(string code)
