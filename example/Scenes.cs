@@ -218,6 +218,7 @@ public static class Scenes
         W.Kids(panel, "caption", "image", "discrip", "gadgetPrice", "restorePurchaseButton");
         info.buttonBox = W.Add<BoxCollider>(panel, "Buy");
         W.Go("lockScreen", info.gameObject, false);
+        W.Go("Levels", ui); // the way back: MenuCallbacks.Play(Levels)
         Coins(ui);
         GetCoins(ui);
         WindowLock(ui);
@@ -284,6 +285,8 @@ public static class Scenes
         x2.enabled = false;
         bars.HealthSlider = W.Add<UISlider>(bars.gameObject, "HealthSlider");
         bars.TurboSlider = W.Add<UISlider>(bars.gameObject, "TurboSlider");
+        bars.TurboBonusSlider = W.Add<UISlider>(bars.gameObject, "TurboBonusSlider");
+        bars.TurboBonusSlider.sliderValue = 0; // the scene starts the bonus bar empty
         var progress = W.Add<TrackProgressBar>(hud, "TrackProgressBar");
         foreach (string n in new[] { "_trackSlider", "_progBarShadow", "_progBarEnemy1_1", "_progBarEnemy1_2", "_progBarEnemy1_3" })
         {
