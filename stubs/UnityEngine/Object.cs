@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Object (the engine is not here): a destroyed object equals null and tests false;
-// Destroy, DestroyImmediate, DontDestroyOnLoad, FindObjectOfType(s) and Instantiate (deep copy of a GameObject tree).
+// Destroy, DestroyImmediate, DontDestroyOnLoad, FindObjectOfType and Instantiate (deep copy of a GameObject tree).
 using System;
 using System.Collections;
 using System.Collections.Generic;
