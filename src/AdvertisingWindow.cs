@@ -37,7 +37,7 @@ public class AdvertisingWindow : MonoBehaviour {
             case 3: car_ico.spriteName = "addwords_car_ico_0003"; carName = Managers.Language.GetTextValue("Shop.Rover"); break;
             case 4: car_ico.spriteName = "addwords_car_ico_0004"; carName = Managers.Language.GetTextValue("Shop.Monstro"); break;
         }
-        carname.text = color + Managers.Language.GetTextValue("Advertising.Buy");
+        carname.text = color + carName + "[-] " + Managers.Language.GetTextValue("Advertising.Buy");
         toBeatLabel.text = Managers.Language.GetTextValue("Advertising.ToBeat");
     }
 
@@ -58,7 +58,7 @@ public class AdvertisingWindow : MonoBehaviour {
             case 2: car_ico.spriteName = "addwords_gadget_ico_2"; gadgetName = Managers.Language.GetTextValue("Shop.Turbox2"); break;
             case 3: car_ico.spriteName = "addwords_gadget_ico_3"; gadgetName = Managers.Language.GetTextValue("Shop.Multiplier"); break;
         }
-        carname.text = color + Managers.Language.GetTextValue("Advertising.Buy");
+        carname.text = color + gadgetName + "[-] " + Managers.Language.GetTextValue("Advertising.Buy");
         toBeatLabel.text = Managers.Language.GetTextValue("Advertising.ToMorePower");
     }
 

@@ -128,12 +128,12 @@ public class AudioManager : Singleton<AudioManager>
 			source = GetSourceByName (clipName);
 			if (source != null) {
 		  	source.Stop ();
-			} else {
-		  ///   иначе, создаем новый источник
-		  	source = Emitter.AddComponent<AudioSource> ();
-
-		  	source.clip = Container.ClipByName (clipName);
+		  	DestroyImmediate (source);
 			}
+			///   и создаем новый источник: отложенное удаление прерванного не оборвет новый
+			source = Emitter.AddComponent<AudioSource> ();
+
+			source.clip = Container.ClipByName (clipName);
 			source.volume = volume;
 			source.loop = isLoop;
 			source.Play ();
@@ -237,7 +237,7 @@ public class AudioManager : Singleton<AudioManager>
 	  public void StopId (string id)
 	  {
 			///если id неверный пропускаем нужно повесить блок на доступ
-			if (BlockedIdList != null) {
+			if (BlockedIdList != null && !BlockedIdList.Contains (id)) {
 		  	BlockedIdList.Add (id);
 			}
 			if (PlayingList.ContainsKey (id) && PlayingList [id].Count > 0) {
@@ -272,6 +272,9 @@ public class AudioManager : Singleton<AudioManager>
 	  private IEnumerator DeleteFromPlayList (string id, string clipName, float delay)
 	  {
 			yield return new WaitForSeconds (delay);
+			/// семпл перезапущен: его удалит корутина нового запуска
+			if (GetSourceByName (clipName) && GetSourceByName (clipName).isPlaying)
+		  	yield break;
 			DeleteFromPlayList (id, clipName);
 	  }
 

@@ -63,14 +63,14 @@ public class BonusMesseges : MonoBehaviour {
 	{
 		const float alphaTime = 1f;
 		const float lightSlit = 0.1f;
+		if(dir == 0)
+			yield break;
+
 		if(coroutineIsStarted)
 		{
 			closeAllCoroutine = true;
 		}
 		coroutineIsStarted = true;
-
-		if(dir == 0)
-			yield break;
 
 		if(dir > 0)
 		{

@@ -22,6 +22,7 @@ public class CarAudioController : MonoBehaviour {
     foreach (ContactPoint contact in collision.contacts) {
       if (!CollisionCheck.isCollides(wheelsTag, contact)) {
         ExecuteOnCollision();
+        break;
       }
     }
   }

@@ -295,7 +295,7 @@ public class EndDialogView : MonoBehaviour
 	{
 		if(score<LocalScore)
         {
-		    score+=(int)(Time.deltaTime*speed);
+		    score+=Mathf.CeilToInt(Time.deltaTime*speed);
 			Managers.Audio.PlayAsync("scoring");
         }
         else

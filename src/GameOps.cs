@@ -315,9 +315,9 @@ public class GameOps : MonoBehaviour {
 
 		WWW w = new WWW(gameConfigURL, request);
 		yield return w;
-		if (w.error == null) {
+		JSONObject res = w.error == null ? JSONObject.Parse(w.text) : null;
+		if (res != null && res.ContainsKey("session_id")) {
 			log(" Config successfuly loaded: " + w.text);
-			JSONObject res = JSONObject.Parse(w.text);
 			if(res.ContainsKey("error_msg")){
 				error("Error caught:" + res["error_msg"].Str);
 			}
@@ -374,12 +374,13 @@ public class GameOps : MonoBehaviour {
 			Type usingChartboost = Type.GetType("Chartboost.CBBinding, Assembly-CSharp-firstpass");
 			if(usingChartboost != null){
 				MethodInfo CBBindingInit = usingChartboost.GetMethod("init");
+				CBBindingInit.Invoke(null, null);
 				debugMethodCalled("chartboost_init");
 			}
 		}
 		else {
 			_status = GameOpsStatus.UNINITIALIZED;
-			error("Error loading config: " + w.error);			
+			error("Error loading config: " + (w.error ?? w.text));			
 		}
 
 		
@@ -388,7 +389,7 @@ public class GameOps : MonoBehaviour {
 		log("GameOps init done");
 		
 		//execute deferred report event calls
-		if(w.error == null) {
+		if(_status == GameOpsStatus.INITIALIZED) {
 			log("Executing " + _deferredReportEvents.Count + " deferred event report calls");
 			
 			foreach(Action deferredCall in _deferredReportEvents){
@@ -443,6 +444,8 @@ public class GameOps : MonoBehaviour {
 				error("Error caught:" + res["error_msg"].Str);	
 				res.Remove("error_msg");
 			}
+			if(!res.ContainsKey("token"))
+				yield break;
 			string source_url = string.Empty;
 			if(Application.isWebPlayer)
 				source_url = Application.absoluteURL;
@@ -810,6 +813,8 @@ public class GameOps : MonoBehaviour {
 		}
 		gameOpsData.Add("userEmail", email);
 		PlayerPrefs.SetString("GameOps", gameOpsData.ToString());
+		if(_gameOpsData != null)
+			_gameOpsData.Add("userEmail", email);
 
 		
 		WWWForm request = new WWWForm();

@@ -6,8 +6,8 @@ public class MusicToggle : MonoBehaviour
 
     void Start()
     {
-        if (gameObject.GetComponent<UICheckbox>() == null) _checkbox = new UICheckbox();
-        _checkbox = gameObject.GetComponent<UICheckbox>();
+        if (gameObject.GetComponent<UICheckbox>() == null && _checkbox == null) _checkbox = new UICheckbox();
+        if (gameObject.GetComponent<UICheckbox>() != null) _checkbox = gameObject.GetComponent<UICheckbox>();
         _checkbox.isChecked = !Managers.Audio.IsMusic;
     }
 

@@ -36,7 +36,7 @@ public class ProgressBarController : MonoBehaviour
     {
         SetBorder(_curLength, _maxLength);
         if(_secondSlider != null)
-                _secondSlider.fillAmount = _nextLength*_slider.sliderValue / _curLength;
+                _secondSlider.fillAmount = _nextLength / _scaleFactorToHundredPersent;
     }
 
     public void BlinkSecondSlider(bool blink)

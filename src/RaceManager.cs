@@ -716,6 +716,7 @@ public class RaceManager : Singleton<RaceManager>
         FirstPlaceCount = 0;
 
         Timer = false;
+        overTen = true;
         LevelStarted = false;
         LevelFinished = false;
         Level = null;

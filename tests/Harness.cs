@@ -37,15 +37,21 @@ public abstract class GameTest : IDisposable
     /// The GameOps server stand-in on a free port of this machine, with the game's default config or the one given.
     protected void StartServer(string config = null)
     {
-        var free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        int port = ((IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
+        int port = FreePort();
         string file = Path.Combine(Data, "server_config.json");
         File.WriteAllText(file, config ?? DefaultConfig);
         Server = new GameOpsServer.Server();
         Server.Start(port, file);
         Environment.SetEnvironmentVariable("GAMEOPS_URL", "http://127.0.0.1:" + port + "/");
+    }
+
+    protected static int FreePort()
+    {
+        var free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        return port;
     }
 
     protected static string DefaultConfig { get { return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "gameops_config.json")); } }

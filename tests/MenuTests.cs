@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -49,6 +50,15 @@ public class MenuTests : GameTest
 
         Run("send MenuCallbacks SoundToggle", "send MenuCallbacks MusicToggle");
         Assert.True(Managers.Audio.IsSound && Managers.Audio.IsMusic);
+        // a toggle whose checkbox is set in its field, not on its own object, shows the switch there
+        foreach (Type type in new[] { typeof(SoundToggle), typeof(MusicToggle) })
+        {
+            var box = new GameObject("Box").AddComponent<UICheckbox>();
+            Component toggle = new GameObject("Toggle").AddComponent(type);
+            type.GetField("_checkbox", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(toggle, box);
+            Run("wait 0.1");
+            Assert.False(box.isChecked);
+        }
 
         Run("send SettingsManager CloseButton");
         Assert.Equal("off", (string)Server.Events.Single(e => (string)e["event_type"] == "settings")["music_state"]);

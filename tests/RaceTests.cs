@@ -182,7 +182,9 @@ public class RaceTests : GameTest
         RaceSteps.Play("1_01");
         Run("trigger Car Star1", "trigger Car Star2", "trigger Car Star3");
         RaceSteps.Jump(90, 180, 270, 0);
+        Get<EndDialogView>("EndDialogPanel").speed = 30; // under one coin a frame: the counter still runs
         RaceSteps.Finish();
+        Assert.NotEqual("0", Text("EndDialogPanel/_localScoreLabel"));
         var stars = Get<DialogStars>("Stars");
         Assert.True(stars.star1.isGold && stars.star2.isGold && stars.star3.isGold);
         Assert.Equal("Incredible!", Text("EndDialogPanel/_caption"));

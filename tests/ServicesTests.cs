@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Text;
 using System.Xml.Serialization;
 using Boomlagoon.JSON;
 using UnityEngine;
@@ -37,6 +39,7 @@ public class ServicesTests : GameTest
         Run("wait 0.1");
         Assert.Equal("{\"coins\":5}", state);
         Assert.Equal("ann@example.com", Server.Emails[user]);
+        Assert.Equal("ann@example.com", JSONObject.Parse(PlayerPrefs.GetString("GameOps")).GetString("userEmail"));
 
         Server.Events.Clear();
         Start();
@@ -67,6 +70,26 @@ public class ServicesTests : GameTest
         Run("load Menu", "wait 0.2");
         Assert.Equal(new[] { "session_end", "settings", "session_start" }, Events());
         Assert.False(PlayerPrefs.HasKey("GameOps-Events") || PlayerPrefs.HasKey("GameOps-SessionEndEvent"));
+
+        // a backend answering the config call with an error and no session: a failed load, the game goes on
+        string url = "http://127.0.0.1:" + FreePort() + "/";
+        var backend = new HttpListener();
+        backend.Prefixes.Add(url);
+        backend.Start();
+        backend.BeginGetContext(r =>
+        {
+            HttpListenerContext c = backend.EndGetContext(r);
+            byte[] body = Encoding.UTF8.GetBytes("{\"error_msg\":\"unknown domain\"}");
+            c.Response.OutputStream.Write(body, 0, body.Length);
+            c.Response.Close();
+        }, null);
+        Environment.SetEnvironmentVariable("GAMEOPS_URL", url);
+        Log.Clear();
+        Start();
+        Run("load Menu", "wait 0.2");
+        backend.Close();
+        Assert.Contains(Log, l => l.Contains("Error loading config"));
+        Assert.DoesNotContain(Log, l => l.Contains("Exception"));
     }
 
     [Fact]
@@ -127,7 +150,9 @@ public class ServicesTests : GameTest
         AudioSource scoring = audio.Play("scoring");
         Assert.True(scoring.isPlaying);
         Run("wait 0.5");
-        Assert.Same(scoring, audio.Play("scoring"));
+        scoring = audio.Play("scoring");
+        Run("wait 0.7"); // past the end of the first play: the restarted one plays on
+        Assert.Equal(1, sources("scoring"));
         Assert.True(scoring.isPlaying);
         Assert.NotSame(scoring, audio.PlayAsync("scoring"));
         Assert.Equal(2, sources("scoring"));
@@ -138,6 +163,11 @@ public class ServicesTests : GameTest
         Assert.Equal(1, sources("scoring"));
 
         Assert.True(audio.PlayOnce("car", "turbo").isPlaying);
+        Run("wait 0.5");
+        audio.PlayOnce("car", "turbo");
+        Run("wait 0.7");
+        Assert.Equal(1, sources("turbo"));
+        audio.StopId("car");
         audio.StopId("car");
         Run("wait 0.1");
         Assert.Equal(0, sources("turbo"));
@@ -191,6 +221,8 @@ public class ServicesTests : GameTest
         Assert.False(bonus.flipLabel.enabled);
         Assert.Equal(100f, popup.transform.localPosition.y);
         Assert.False(popup.GetComponent<UIPanel>().enabled);
+        Run("send BonusMesseges ShowFlip 0", "send BonusMesseges ShowFlip 1", "wait 2.1");
+        Assert.False(bonus.flipLabel.enabled);
 
         // in a race: the leader message while 1st, the health icon pulses on a hit, the photo finish in slow motion
         RaceSteps.Play("1_02");

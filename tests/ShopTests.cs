@@ -83,6 +83,14 @@ public class ShopTests : GameTest
         Assert.False(Find("carInfoWindow").activeSelf);
         Run("click Car2");
         Assert.True(Find("carInfoWindow").activeSelf);
+
+        // the next upgrade's share of the bar, from an empty bar and from one over its maximum
+        var bar = Get<ProgressBarController>("HealthBar");
+        var next = Find("HealthBar/Blink").GetComponent<UIFilledSprite>();
+        bar.SetBorder(0f, 50f, 30f);
+        Assert.Equal(0.3f, next.fillAmount, 3);
+        bar.SetBorder(80f, 50f, 30f);
+        Assert.Equal(0.3f, next.fillAmount, 3);
     }
 
     [Fact]
