@@ -273,7 +273,8 @@ public class AudioManager : Singleton<AudioManager>
 	  {
 			yield return new WaitForSeconds (delay);
 			/// семпл перезапущен: его удалит корутина нового запуска
-			if (GetSourceByName (clipName) && GetSourceByName (clipName).isPlaying)
+			AudioSource source = GetSourceByName (clipName);
+			if (source && source.isPlaying)
 		  	yield break;
 			DeleteFromPlayList (id, clipName);
 	  }
