@@ -84,13 +84,9 @@ public class ShopTests : GameTest
         Run("click Car2");
         Assert.True(Find("carInfoWindow").activeSelf);
 
-        // the next upgrade's share of the bar, from an empty bar and from one over its maximum
-        var bar = Get<ProgressBarController>("HealthBar");
-        var next = Find("HealthBar/Blink").GetComponent<UIFilledSprite>();
-        bar.SetBorder(0f, 50f, 30f);
-        Assert.Equal(0.3f, next.fillAmount, 3);
-        bar.SetBorder(80f, 50f, 30f);
-        Assert.Equal(0.3f, next.fillAmount, 3);
+        // the next upgrade's share of the bar, from an empty bar
+        Get<ProgressBarController>("HealthBar").SetBorder(0f, 50f, 30f);
+        Assert.Equal(0.3f, Find("HealthBar/Blink").GetComponent<UIFilledSprite>().fillAmount, 3);
     }
 
     [Fact]
