@@ -60,8 +60,7 @@ public class CarHealthController : MonoBehaviour {
   }
 
   void Set(float input) {
-    float ret = Mathf.Floor(Mathf.Clamp(input, 0, maxHeath));
-    health = ret;
+    health = Mathf.Floor(Mathf.Clamp(input, 0, maxHeath));
     if (HealthBar) {
       HealthBar.sliderValue = health / maxHeath;
     }

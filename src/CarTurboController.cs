@@ -80,8 +80,7 @@ public class CarTurboController : MonoBehaviour {
 
 
   void Set(float input) {
-    float ret = Mathf.Clamp(input, 0, DoubleTurbo ? maxTurbo * 2 : maxTurbo);
-    turbo = ret;
+    turbo = Mathf.Clamp(input, 0, DoubleTurbo ? maxTurbo * 2 : maxTurbo);
     UpdateSlider();
   }
 

@@ -9,7 +9,7 @@ public class CheckFlipLabel : MonoBehaviour
         {
             if(_field == null)
             {
-                _field = GetComponentInChildren<UIFilledSprite>() as UIFilledSprite;
+                _field = GetComponentInChildren<UIFilledSprite>();
             }
             return _field;
         } 
@@ -22,7 +22,7 @@ public class CheckFlipLabel : MonoBehaviour
         {
             if(_label == null)
             {
-                _label = GetComponentInChildren<UILabel>() as UILabel;
+                _label = GetComponentInChildren<UILabel>();
             }
             return _label;
         } 

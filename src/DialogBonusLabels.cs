@@ -31,8 +31,7 @@ public class DialogBonusLabels : MonoBehaviour
     {
         get
         {
-            float r = UnityEngine.Random.Range(-rotRange, rotRange);
-			return r;
+            return UnityEngine.Random.Range(-rotRange, rotRange);
         }
     }
 
@@ -135,8 +134,7 @@ public class DialogBonusLabels : MonoBehaviour
         labelText.GetComponentInChildren<UILabel>().text = text;
         Managers.Audio.PlayAsync("scotch");
 
-		float rotVal = Rot;
-		labelText.transform.localRotation = go.transform.localRotation = Quaternion.Euler(0, 0, rotVal);
+		labelText.transform.localRotation = go.transform.localRotation = Quaternion.Euler(0, 0, Rot);
 
         UIWidget[] widgets = go.GetComponentsInChildren<UIWidget>();
             

@@ -202,8 +202,7 @@ public class TrackProgressBar : MonoBehaviour
         }
 
         _thumbMainCar = GameObject.FindGameObjectWithTag("GUIThumbCar").GetComponent<UISprite>();
-        ProgressManager p = Managers.Progress;
-        _thumbMainCar.spriteName = "ProgresCARS_PC000" + p.ActiveCar;
+        _thumbMainCar.spriteName = "ProgresCARS_PC000" + Managers.Progress.ActiveCar;
     }
 
 	public string CurrentCarPlace()
