@@ -7,7 +7,7 @@ public class DailyBonusManager : MonoBehaviour
     private DateTime timeTarget = new DateTime();
     bool isCollect = false;
     long targetTicks;
-   public bool IsCollected { get { return isCollect; } }
+   public bool CanCollect { get { return isCollect; } }
 
     char SEP = ' ';
     public DailyBonusView view
@@ -45,16 +45,16 @@ public class DailyBonusManager : MonoBehaviour
         if (isCollect || targetTicks <= 0) { return; }
 
         DateTime timeNow = DateTime.Now;
-        long elapsedTicks = targetTicks - timeNow.Ticks;
+        long remainingTicks = targetTicks - timeNow.Ticks;
         
-        if (elapsedTicks < 0)
+        if (remainingTicks < 0)
         {
             AvailableCollect();
             isCollect = true;
             return;
         }
-        TimeSpan elapsedSpan = new TimeSpan(elapsedTicks);
-        string remainder = string.Format("{0:00}:{1:00}:{2:00}", elapsedSpan.Hours, elapsedSpan.Minutes, elapsedSpan.Seconds);
+        TimeSpan remainingSpan = new TimeSpan(remainingTicks);
+        string remainder = string.Format("{0:00}:{1:00}:{2:00}", remainingSpan.Hours, remainingSpan.Minutes, remainingSpan.Seconds);
 
         view.SetTimer(remainder);
     }
@@ -98,7 +98,7 @@ public class DailyBonusManager : MonoBehaviour
 
         if (text == null) { return; }
         var saveProgress = new string[3];
-        saveProgress = ((string)text).Split(SEP);
+        saveProgress = text.Split(SEP);
 
         if (saveProgress.Length < 2) { return; }
 

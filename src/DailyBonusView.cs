@@ -109,7 +109,7 @@ public class DailyBonusView : MonoBehaviour
     public void Hide()
     {
         windowContainer.SetActive(false);
-        SetCandyState(manager.IsCollected);
+        SetCandyState(manager.CanCollect);
     }
 
 

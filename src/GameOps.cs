@@ -183,8 +183,8 @@ public class GameOps : MonoBehaviour {
 	public static void ShowInterstitial () {
 		Type usingChartboost = Type.GetType("Chartboost.CBBinding, Assembly-CSharp-firstpass");
 		if(usingChartboost != null){
-			MethodInfo CBBindingInit = usingChartboost.GetMethod("showInterstitial");
-			CBBindingInit.Invoke(null, new string[1]);
+			MethodInfo CBBindingShowInterstitial = usingChartboost.GetMethod("showInterstitial");
+			CBBindingShowInterstitial.Invoke(null, new string[1]);
 			Instance.debugMethodCalled("chartboost_show_interstitial");
 		}
 	}

@@ -479,14 +479,14 @@ public class RaceManager : Singleton<RaceManager>
         LocalLevelScore = 0;
         if (isWon)
         {
-            bool isBonusTimeCollected = true;
+            bool noMissionCompletedBefore = true;
 
             for (int i = 1; i <= 3; i++)
             {
                 isCompleteWas[i] = Managers.Progress.Level(Level.Number).MissionIsComplete(i) ? true : false;
 
                 if (isCompleteWas[i])
-                    isBonusTimeCollected = false;
+                    noMissionCompletedBefore = false;
             }
 
             for (int i = 1; i <= 3; i++)
@@ -524,7 +524,7 @@ public class RaceManager : Singleton<RaceManager>
             if (allMissionsNotComplete)
                 LvlEndDialog.HideNextButton();
 
-            if (!allMissionsNotComplete && isBonusTimeCollected && !Level.TypeIsNormal) 
+            if (!allMissionsNotComplete && noMissionCompletedBefore && !Level.TypeIsNormal) 
                 Managers.Achievements.AddRace();
         }
         else
@@ -628,9 +628,9 @@ public class RaceManager : Singleton<RaceManager>
     {
         if (Managers.Race.Level.TypeIsNormal)
         {
-            float temp = Managers.Progress.Level(Level.Number).GhostTimeRecord;
+            float ghostRecord = Managers.Progress.Level(Level.Number).GhostTimeRecord;
 
-            if (temp == 0 || TimeElapsed <= temp)
+            if (ghostRecord == 0 || TimeElapsed <= ghostRecord)
             {
                 if (isWin)
                 {
