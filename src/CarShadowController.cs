@@ -16,7 +16,7 @@ public class CarShadowController : MonoBehaviour {
   private string[] _lineReaded = new string[10000];
   string shadow;
   int i = 1;   //для считки записей
-  bool temp;
+  bool started;
 
   void Awake() {
     _recordName = Application.loadedLevelName + "_GhostRecord";
@@ -40,13 +40,13 @@ public class CarShadowController : MonoBehaviour {
   }
 
   void Update() {
-    if (Managers.Race.LevelStarted && !temp) {
-      temp = true;
+    if (Managers.Race.LevelStarted && !started) {
+      started = true;
     }
   }
 
   void FixedUpdate() {
-    if (Time.timeScale != 0 && temp) { //если игра не на паузе и уровень начался
+    if (Time.timeScale != 0 && started) { //если игра не на паузе и уровень начался
       _arraySplited = _lineReaded[i].Split(_separator);
 
       if (_arraySplited.Length < 2) {

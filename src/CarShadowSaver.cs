@@ -48,12 +48,12 @@ public class CarShadowSaver : MonoBehaviour {
   string tempShadow;
   private char _separator = ' ';
   private char _separatorS = '|';
-  private bool _tempBool = true;
+  private bool _waitingForStart = true;
 
   void Update() {
-    if (Managers.Race.LevelStarted && _tempBool && normal) {
+    if (Managers.Race.LevelStarted && _waitingForStart && normal) {
       StartRecord();
-      _tempBool = false;
+      _waitingForStart = false;
     }
   }
 

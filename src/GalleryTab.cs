@@ -65,9 +65,9 @@ public class GalleryTab : MonoBehaviour {
 	}
 
 	private int GetIndexFromName(string name) {
-		string tabName = Regex.Match(name, @"\d+").Value;
+		string indexText = Regex.Match(name, @"\d+").Value;
 		int index;
-		if (!int.TryParse(tabName, out index)) {
+		if (!int.TryParse(indexText, out index)) {
 			return -1;
 		}
 

@@ -82,9 +82,9 @@ public class GameManager : Singleton<GameManager>
 	}
 
 	public void AddScore(int score ){
-		int tmp = PlayerPrefs.GetInt("Score");
-		tmp+=score;
-		PlayerPrefs.SetInt("Score",tmp);
+		int total = PlayerPrefs.GetInt("Score");
+		total+=score;
+		PlayerPrefs.SetInt("Score",total);
         
 	}
 	public int GetScore(){

@@ -212,9 +212,9 @@ public class LevelsGalleryManager : Singleton<LevelsGalleryManager>
             packsCam.SetActive(true);
         }
 
-        int index = 600;
-        Vector3 my_vector = new Vector3(index + 340 - (pack * index), 0);
-        SpringPanel.Begin(dragPanel, my_vector, 8f);
+        int packWidth = 600;
+        Vector3 panelPosition = new Vector3(packWidth + 340 - (pack * packWidth), 0);
+        SpringPanel.Begin(dragPanel, panelPosition, 8f);
 
         RefreshAllPacksStarsLabels();
 

@@ -50,14 +50,14 @@ public class MenuCallbacks : MonoBehaviour
 	
 	public void NextLevel ()
 	{
-		var num = Managers.Race.Level.Number + 1;
+		var nextLevel = Managers.Race.Level.Number + 1;
 		var pack = Managers.Progress.ActivePack;
 		
-		if (num <= 12) {			
-			if (num < 10) {	
-				Managers.Game.LoadLevel (pack + "_0" + num);
+		if (nextLevel <= 12) {			
+			if (nextLevel < 10) {	
+				Managers.Game.LoadLevel (pack + "_0" + nextLevel);
 			} else {
-				Managers.Game.LoadLevel (pack + "_" + num);
+				Managers.Game.LoadLevel (pack + "_" + nextLevel);
 			}
 		} else {
 			Managers.Game.LoadLevel ("Levels");

@@ -36,13 +36,13 @@ public class PreloadManager : MonoBehaviour
 
     void ShowLabel()
     {
-        string[] tmp = NextLevelName.Split('_');
+        string[] nameParts = NextLevelName.Split('_');
         int pack = 0;
-        bool parsed = Int32.TryParse(tmp[0], out pack);
+        bool parsed = Int32.TryParse(nameParts[0], out pack);
         int lvl = 0;
         if (parsed)
         {
-            lvl = Int32.Parse(tmp[1]);
+            lvl = Int32.Parse(nameParts[1]);
             labelLevel.text = Managers.Language.GetTextValue("Levels.level") + " " + lvl.ToString();
         }
 
